@@ -1,0 +1,67 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Xml.Serialization;
+
+namespace QuaraNo.Common.Xml {
+	public static class PropertyInfoExtensions {
+		/// <summary>
+		/// Strips the generic arity suffix, so List`1 becomes List.
+		/// </summary>
+		public static string GetNonGenericName(this Type type) {
+			string temp = type.Name;
+			int ind;
+			if ((ind = temp.IndexOf('`')) > -1) {
+				temp = temp.Substring(0, ind);
+			}
+
+			return temp;
+		}
+
+		public static PropertyElementInfo ElementInfo(this PropertyInfo property) {
+			XmlElementAttribute elementAttribute = property.GetCustomAttribute<XmlElementAttribute>();
+			string elementName = elementAttribute?.ElementName ?? property.Name;
+			System.Type overrideType = property.GetCustomAttribute<SerializerTypeAttribute>()?.Type ?? elementAttribute?.Type;
+			System.Type propertyType = property.PropertyType;
+
+			return new PropertyElementInfo {
+				Name = elementName, PropertyType = propertyType, OverrideType = overrideType
+			};
+		}
+
+		/// <summary>
+		/// For a List&lt;T&gt;, or a type deriving directly from List&lt;T&gt;, the element info
+		/// describes T instead of the list.
+		/// </summary>
+		public static PropertyElementInfo ListElementInfo(this PropertyInfo property) {
+			XmlElementAttribute elementAttribute = property.GetCustomAttribute<XmlElementAttribute>();
+
+			System.Type type = property.PropertyType;
+			bool enumerable = type.IsEnumerable();
+			if (enumerable) {
+				if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
+					type = type.GetGenericArguments()[0];
+				} else if (type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(List<>)) {
+					type = type.BaseType.GetGenericArguments()[0];
+				}
+			}
+
+			// An XmlElement name wins, then the item type name for enumerables, then the property
+			// name.
+			string elementName = elementAttribute?.ElementName ?? (enumerable ? type.GetNonGenericName() : null) ?? property.Name;
+
+			System.Type overrideType = property.GetCustomAttribute<SerializerEnumeratorTypeAttribute>()?.Type ??
+			                           elementAttribute?.Type;
+			return new PropertyElementInfo {
+				Name = elementName, PropertyType = type, OverrideType = overrideType
+			};
+		}
+
+		public static bool IsEnumerable(this System.Type type) {
+			// Strings implement IEnumerable but have TypeCode.String, so they are not treated as
+			// collections.
+			return Type.GetTypeCode(type) == TypeCode.Object && typeof(IEnumerable).IsAssignableFrom(type);
+		}
+	}
+}

@@ -182,6 +182,7 @@ namespace QuaraNo.Common.Xml {
 					if (serializer?.ElementText == true) {
 						literalContent	= true;
 						sb.Append(GetPrimitiveValueAsString(serializer, subValue));
+						continue;
 					}
 
 					// Try Attribute

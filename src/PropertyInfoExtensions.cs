@@ -21,7 +21,7 @@ namespace QuaraNo.Common.Xml {
 
 		public static PropertyElementInfo ElementInfo(this PropertyInfo property) {
 			XmlElementAttribute elementAttribute = property.GetCustomAttribute<XmlElementAttribute>();
-			string elementName = elementAttribute?.ElementName ?? property.Name;
+			string elementName = string.IsNullOrEmpty(elementAttribute?.ElementName) ? property.Name : elementAttribute.ElementName;
 			System.Type overrideType = property.GetCustomAttribute<SerializerTypeAttribute>()?.Type ?? elementAttribute?.Type;
 			System.Type propertyType = property.PropertyType;
 
@@ -42,14 +42,14 @@ namespace QuaraNo.Common.Xml {
 			if (enumerable) {
 				if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
 					type = type.GetGenericArguments()[0];
-				} else if (type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(List<>)) {
+				} else if (type.BaseType?.IsGenericType == true && type.BaseType.GetGenericTypeDefinition() == typeof(List<>)) {
 					type = type.BaseType.GetGenericArguments()[0];
 				}
 			}
 
 			// An XmlElement name wins, then the item type name for enumerables, then the property
 			// name.
-			string elementName = elementAttribute?.ElementName ?? (enumerable ? type.GetNonGenericName() : null) ?? property.Name;
+			string elementName = !string.IsNullOrEmpty(elementAttribute?.ElementName) ? elementAttribute.ElementName : (enumerable ? type.GetNonGenericName() : null) ?? property.Name;
 
 			System.Type overrideType = property.GetCustomAttribute<SerializerEnumeratorTypeAttribute>()?.Type ??
 			                           elementAttribute?.Type;

@@ -288,7 +288,7 @@ namespace QuaraNo.Common.Xml {
 		{
 			// Precedence: XmlElement, then SerializerName, then SerializerAttribute.Name, then the
 			// property name.
-			return propertyInfo.GetCustomAttribute<XmlElementAttribute>()?.ElementName ??
+			return (propertyInfo.GetCustomAttribute<XmlElementAttribute>()?.ElementName is { Length: > 0 } xmlName ? xmlName : null) ??
 			       propertyInfo.GetCustomAttribute<SerializerNameAttribute>()?.ElementName ??
 			       propertyInfo.GetCustomAttribute<SerializerAttribute>()?.Name ??
 			       propertyInfo.Name;
@@ -329,7 +329,7 @@ namespace QuaraNo.Common.Xml {
 			// A null property gives null so callers can fall back to the item type name.
 			if (propertyInfo == null) return null;
 			 
-			return propertyInfo.GetCustomAttribute<XmlElementAttribute>()?.ElementName ??
+			return (propertyInfo.GetCustomAttribute<XmlElementAttribute>()?.ElementName is { Length: > 0 } xmlName ? xmlName : null) ??
 			       propertyInfo.GetCustomAttribute<SerializerNameAttribute>()?.ElementName ??
 			       propertyInfo.GetCustomAttribute<SerializerAttribute>()?.Name;
 		}

@@ -19,6 +19,9 @@ public class PropertyInfoExtensionsTests {
 		[SerializerEnumeratorType(Type = typeof(object))]
 		public LineList			More { get; set; }
 		public string			Text { get; set; }
+		[XmlElement(IsNullable = true)]
+		public List<Line>		Lines { get; set; }
+		public IList<Line>		Items { get; set; }
 	}
 
 	[Fact]
@@ -32,6 +35,8 @@ public class PropertyInfoExtensionsTests {
 		Assert.Equal(("List", typeof(List<int>), (System.Type)null), (nested.Name, nested.PropertyType, nested.OverrideType));
 		Assert.Equal(("Line", typeof(Line), typeof(object)), (more.Name, more.PropertyType, more.OverrideType));
 		Assert.Equal(("Text", typeof(string)), (text.Name, text.PropertyType));
+		Assert.Equal(("Lines", "Line"), (typeof(Holder).GetProperty("Lines").ElementInfo().Name, typeof(Holder).GetProperty("Lines").ListElementInfo().Name));
+		Assert.Equal(typeof(IList<Line>), typeof(Holder).GetProperty("Items").ListElementInfo().PropertyType);
 		Assert.Equal("List", typeof(List<int>).GetNonGenericName());
 		Assert.False(typeof(string).IsEnumerable());
 	}

@@ -57,13 +57,17 @@ public class SerializerTests {
 		[Serializer(Name = "s")]
 		public string	C { get; set; }
 		public string	D { get; set; }
+		[XmlElement(IsNullable = true)]
+		public string	E { get; set; }
+		[XmlElement(IsNullable = true)]
+		public List<Line>	Lines { get; set; }
 	}
 
 	[Fact]
 	public void Serialize_NamesElementsByPrecedenceAndDropsGenericArity() {
 		Serializer serializer = new Serializer { PrettyOutput = false };
 
-		Assert.Equal("<Names xe=\"1\" sn=\"2\" s=\"3\" D=\"4\" />", serializer.Serialize(new Names { A = "1", B = "2", C = "3", D = "4" }));
+		Assert.Equal("<Names xe=\"1\" sn=\"2\" s=\"3\" D=\"4\" E=\"5\"><Lines><Line Sku=\"x1\" Qty=\"2\" /></Lines></Names>", serializer.Serialize(new Names { A = "1", B = "2", C = "3", D = "4", E = "5", Lines = new List<Line> { new Line { Sku = "x1", Qty = 2 } } }));
 		Assert.Equal("<List><Line Sku=\"x1\" Qty=\"2\" /></List>", serializer.Serialize(new List<Line> { new Line { Sku = "x1", Qty = 2 } }));
 	}
 

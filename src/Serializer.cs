@@ -73,8 +73,8 @@ namespace QuaraNo.Common.Xml {
 			// With useType and a proposed name, that name is used as given; otherwise the proposed
 			// name, then the property name, then the value's type name.
 			string elementName						= (!useType || string.IsNullOrEmpty(proposedElementName)) ? (proposedElementName ?? (valueProperty != null ? GetElementName(valueProperty) : null) ?? GetElementName(value)) : proposedElementName;
-			Type valueProperyType					= value.GetType();
-			TypeCode typecode						= Type.GetTypeCode(valueProperyType);
+			Type valueType							= value.GetType();
+			TypeCode typecode						= Type.GetTypeCode(valueType);
 			string literalValue						= null;
 			bool literalOnly						= true;
 			bool literalContent						= false;
@@ -88,7 +88,7 @@ namespace QuaraNo.Common.Xml {
 			bool inline								= false;
 			// Primitives, strings, enums and every struct become text content; nullable structs
 			// arrive boxed as their underlying value.
-			if (typecode != TypeCode.Object || valueProperyType.IsValueType) {
+			if (typecode != TypeCode.Object || valueType.IsValueType) {
 				// Literal (also nullable vallues which becomes an strings empty value when null)
 				string stringValue									= null;
 				SerializerAttribute serializerAttribute				= valueProperty?.GetCustomAttribute<SerializerAttribute>();
@@ -121,10 +121,10 @@ namespace QuaraNo.Common.Xml {
 					literalValue								= stringValue;
 				}
 
-			} else if(IsEnumerable(valueProperyType) && !IsGenericList(valueProperyType)) {
+			} else if(IsEnumerable(valueType) && !IsGenericList(valueType)) {
 				// Not an Generic list implementation
 				literalValue	= "<!-- Unknown enumerable type (not a generic list) -->";
-			} else if (IsEnumerable(valueProperyType)) {
+			} else if (IsEnumerable(valueType)) {
 				// Lists
 
 				string childName	= null;
@@ -139,13 +139,13 @@ namespace QuaraNo.Common.Xml {
 				if (valueProperty == null) {
 					// Without a property, the item type is taken from a List<T> base type,
 					// otherwise from the value's own first generic argument.
-					Type type	= valueProperyType.BaseType.IsGenericType && valueProperyType.BaseType.GetGenericTypeDefinition() == typeof(List<>) ? valueProperyType.BaseType.GetGenericArguments().First() : valueProperyType.GetGenericArguments().First();
+					Type type	= valueType.BaseType.IsGenericType && valueType.BaseType.GetGenericTypeDefinition() == typeof(List<>) ? valueType.BaseType.GetGenericArguments().First() : valueType.GetGenericArguments().First();
 					childName	= GetElementNameFromAttributeOrDefault(valueProperty) ?? GetElementNameFromAttributeOrDefault(type) ?? type.Name;
 				} else {
 					// The declared property's generic argument is preferred; a non-generic
 					// declared type falls back to the runtime value's type.
 					Type type	= valueProperty.PropertyType.GetGenericArguments().FirstOrDefault() ??
-					              (valueProperyType.BaseType.IsGenericType && valueProperyType.BaseType.GetGenericTypeDefinition() == typeof(List<>) ? valueProperyType.BaseType.GetGenericArguments().First() : valueProperyType.GetGenericArguments().First());
+					              (valueType.BaseType.IsGenericType && valueType.BaseType.GetGenericTypeDefinition() == typeof(List<>) ? valueType.BaseType.GetGenericArguments().First() : valueType.GetGenericArguments().First());
 					childName	= GetElementNameFromAttributeOrDefault(valueProperty) ?? GetElementNameFromAttributeOrDefault(type) ?? type.Name;
 				}
 
@@ -165,7 +165,7 @@ namespace QuaraNo.Common.Xml {
 
 				StringBuilder sb	= new StringBuilder();
 				// Only public properties of the runtime type are written, in reflection order.
-				foreach (PropertyInfo propertyInfo in valueProperyType.GetProperties().Where(p => !IgnoreForSerialization(p))) {
+				foreach (PropertyInfo propertyInfo in valueType.GetProperties().Where(p => !IgnoreForSerialization(p))) {
 					object subValue					= propertyInfo.GetValue(value);
 
 					bool explicitAttribute			= propertyInfo.GetCustomAttribute<XmlAttributeAttribute>() != null;

@@ -233,7 +233,7 @@ namespace QuaraNo.Common.Xml {
 		protected virtual void AddPropertyValueAsAttribute(Dictionary<string, object> attributes, PropertyInfo property, object value) {
 			SerializerAttribute serializer	= property.GetCustomAttribute<SerializerAttribute>();
 			string nameSpace				= serializer?.Namespace;
-			string elementName				= GetElementName(property);;
+			string elementName				= GetElementName(property);
 			string primitiveValue			= null;
 			if (value == null) {
 				primitiveValue = null;

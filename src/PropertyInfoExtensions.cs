@@ -10,13 +10,13 @@ namespace QuaraNo.Common.Xml {
 		/// Strips the generic arity suffix, so List`1 becomes List.
 		/// </summary>
 		public static string GetNonGenericName(this Type type) {
-			string temp = type.Name;
-			int ind;
-			if ((ind = temp.IndexOf('`')) > -1) {
-				temp = temp.Substring(0, ind);
+			string name = type.Name;
+			int index;
+			if ((index = name.IndexOf('`')) > -1) {
+				name = name.Substring(0, index);
 			}
 
-			return temp;
+			return name;
 		}
 
 		public static PropertyElementInfo ElementInfo(this PropertyInfo property) {
